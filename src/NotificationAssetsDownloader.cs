@@ -1,0 +1,147 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using UnityEngine;
+
+public class NotificationAssetsDownloader : MonoBehaviour
+{
+	public string JsonString
+	{
+		get
+		{
+			return DeviceData.NotificationJsonString;
+		}
+	}
+
+	private void Awake()
+	{
+		this.jsonRequest = base.gameObject.AddComponent<HttpRequest>();
+		if (PlatformRecognition.IsIOSMobile)
+		{
+			this.thumbnailRequest = base.gameObject.AddComponent<HttpRequest>();
+			return;
+		}
+		this.bigPictureRequest = base.gameObject.AddComponent<HttpRequest>();
+		this.backgroundRequest = base.gameObject.AddComponent<HttpRequest>();
+	}
+
+	private void Start()
+	{
+		if (!string.IsNullOrEmpty(DeviceData.NotifFolderToDownload))
+		{
+			this.DownloadAssetsIfNeeded(DeviceData.NotifFolderToDownload);
+		}
+	}
+
+	public void DisableAllNotifications()
+	{
+		string backgroundPath = Path.Combine(Application.persistentDataPath, "background_picture.png");
+		string bigPicturePath = Path.Combine(Application.persistentDataPath, "big_picture.png");
+		DeviceData.NotificationJsonString = string.Empty;
+		DeviceData.NotifFolderToDownload = string.Empty;
+		File.Delete(backgroundPath);
+		File.Delete(bigPicturePath);
+	}
+
+	public void DownloadAssetsIfNeeded(string folder)
+	{
+		string folderUrl = CommonMethods.CombineUrl(GTMParameters.NotificationAssetsURL, this.gameS3Prefix);
+		folderUrl = CommonMethods.CombineUrl(folderUrl, folder);
+		this.folderName = folder;
+		DeviceData.NotifFolderToDownload = folder;
+		string jsonUrl = CommonMethods.CombineUrl(folderUrl, "notification.json");
+		string bigPictureUrl = CommonMethods.CombineUrl(folderUrl, "big_picture.png");
+		string backgroundUrl = CommonMethods.CombineUrl(folderUrl, "background_picture.png");
+		string thumbnailUrl = CommonMethods.CombineUrl(folderUrl, "thumbnail_ios.png");
+		string jsonString = DeviceData.NotificationJsonString;
+		string backgroundPath = Path.Combine(Application.persistentDataPath, "background_picture.png");
+		string bigPicturePath = Path.Combine(Application.persistentDataPath, "big_picture.png");
+		string thumbnailPath = Path.Combine(Application.persistentDataPath, "thumbnail_ios.png");
+		if (DeviceData.NotifLastDownloadedFolder.Equals(this.folderName) && !string.IsNullOrEmpty(jsonString) && File.Exists(backgroundPath))
+		{
+			return;
+		}
+		Debug.Log("NotificationAssets: Downloading json from " + jsonUrl);
+		DeviceData.NotificationJsonString = string.Empty;
+		File.Delete(backgroundPath);
+		File.Delete(bigPicturePath);
+		this.jsonRequest.OnRequestFinished = new Action(this.OnJsonDownloaded);
+		this.jsonRequest.SendRequest(jsonUrl, 30f, null);
+		if (PlatformRecognition.IsIOSMobile)
+		{
+			this.thumbnailRequest.OnRequestFinished = new Action(this.OnThumbnailPictureDownloaded);
+			this.thumbnailRequest.SendRequest(thumbnailUrl, 30f, null);
+			return;
+		}
+		this.backgroundRequest.OnRequestFinished = new Action(this.OnBackgroundDownloaded);
+		this.backgroundRequest.SendRequest(backgroundUrl, 30f, null);
+		this.bigPictureRequest.OnRequestFinished = new Action(this.OnBigPictureDownloaded);
+		this.bigPictureRequest.SendRequest(bigPictureUrl, 30f, null);
+	}
+
+	private void OnJsonDownloaded()
+	{
+		string p_errorMessage = this.jsonRequest.p_errorMessage;
+		bool isSuccess = this.jsonRequest.p_error == HttpRequest.RequestError.NONE;
+		if (isSuccess)
+		{
+			DeviceData.NotifLastDownloadedFolder = this.folderName;
+			DeviceData.NotifFolderToDownload = string.Empty;
+			string notificationJsonString = Encoding.UTF8.GetString(this.jsonRequest.p_fileData);
+			DeviceData.NotificationJsonString = notificationJsonString;
+			Debug.Log("NotificationAssets: json downloaded");
+			return;
+		}
+		Debug.LogWarning("NotificationAssets: Cannot download json " + p_errorMessage);
+	}
+
+	private void OnThumbnailPictureDownloaded()
+	{
+		this.ParseResponseAndSaveFile(this.thumbnailRequest, Path.Combine(Application.persistentDataPath, "thumbnail_ios.png"));
+	}
+
+	private void OnBigPictureDownloaded()
+	{
+		this.ParseResponseAndSaveFile(this.bigPictureRequest, Path.Combine(Application.persistentDataPath, "big_picture.png"));
+	}
+
+	private void OnBackgroundDownloaded()
+	{
+		this.ParseResponseAndSaveFile(this.backgroundRequest, Path.Combine(Application.persistentDataPath, "background_picture.png"));
+	}
+
+	private void ParseResponseAndSaveFile(HttpRequest requestObject, string diskPath)
+	{
+		string p_errorMessage = requestObject.p_errorMessage;
+		bool isSuccess = requestObject.p_error == HttpRequest.RequestError.NONE;
+		if (isSuccess)
+		{
+			File.WriteAllBytes(diskPath, requestObject.p_fileData);
+			Debug.Log("NotificationAssets: downloaded and saved to : " + diskPath);
+			return;
+		}
+		Debug.LogWarning("NotificationAssets: Cannot download notification image" + p_errorMessage);
+	}
+
+	private const string JSON_URN = "notification.json";
+
+	private const string BIGPICTURE_FILENAME = "big_picture.png";
+
+	private const string BACKGROUND_FILENAME = "background_picture.png";
+
+	private const string THUMBNAIL_IOS_FILENAME = "thumbnail_ios.png";
+
+	[SerializeField]
+	private string gameS3Prefix;
+
+	private HttpRequest jsonRequest;
+
+	private HttpRequest thumbnailRequest;
+
+	private HttpRequest bigPictureRequest;
+
+	private HttpRequest backgroundRequest;
+
+	private string folderName;
+}
