@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SA.Android;
 using SA.Android.App;
-using SA.Android.Utilities;
 using SA.Common.Pattern;
 using UnityEngine;
 
