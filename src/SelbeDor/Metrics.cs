@@ -12,18 +12,15 @@ namespace SelbeDor
 
         private readonly string action;
 
-        protected readonly string label;
-
-        public MetricEvent(string category, string action, string label = "")
+        public MetricEvent(string category, string action)
         {
             this.category = category;
             this.action = action;
-            this.label = label;
         }
 
         public void LogEvent(int value = 0)
         {
-            AnalyticsManager.Instance.LogEvent(this.Parameters(this.label, value));
+            AnalyticsManager.Instance.LogEvent(this.Parameters(string.Empty, value));
         }
 
         protected Dictionary<string, object> Parameters(string label, object value)
@@ -89,7 +86,7 @@ namespace SelbeDor.Transaction
 
         public void LogTransaction(float sum)
         {
-            AnalyticsManager.Instance.LogTransaction(sum, this.Parameters(this.label, sum), this.transactionType);
+            AnalyticsManager.Instance.LogTransaction(sum, this.Parameters(string.Empty, sum), this.transactionType);
         }
     }
 
