@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using CA.CA;
 
@@ -44,14 +45,14 @@ public class AnalyticsAdapter_Appsflyer : MonoBehaviour, IAnalyticsAdapter
                 string eventName = "Ads";
                 Dictionary<string, string> eventValues = new Dictionary<string, string>();
                 eventValues.Add("af_currency", "USD");
-                eventValues.Add("af_revenue", incomeToReport.ToString());
+                eventValues.Add("af_revenue", incomeToReport.ToString(CultureInfo.InvariantCulture));
                 eventValues.Add("af_quantity", "1");
 
                 AppsFlyer.trackRichEvent(eventName, eventValues);
             }
             else
             {
-                AppsFlyer.trackEvent("Ads", incomeToReport.ToString());
+                AppsFlyer.trackEvent("Ads", incomeToReport.ToString(CultureInfo.InvariantCulture));
             }
 #endif
         }
@@ -68,14 +69,14 @@ public class AnalyticsAdapter_Appsflyer : MonoBehaviour, IAnalyticsAdapter
 
                 Dictionary<string, string> eventValues = new Dictionary<string, string>();
                 eventValues.Add("af_currency", "USD");
-                eventValues.Add("af_revenue", income.ToString());
+                eventValues.Add("af_revenue", income.ToString(CultureInfo.InvariantCulture));
                 eventValues.Add("af_quantity", "1");
 
                 AppsFlyer.trackRichEvent(eventName, eventValues);
             }
             else
             {
-                AppsFlyer.trackEvent(transactionType.ToString(), income.ToString());
+                AppsFlyer.trackEvent(transactionType.ToString(), income.ToString(CultureInfo.InvariantCulture));
             }
 #endif
         }

@@ -99,11 +99,14 @@ public class AnalyticsAdapter_Facebook : MonoBehaviour, IAnalyticsAdapter
      
         ((IAnalyticsAdapter)this).LogEvent(customParams);
         
-        FB.LogAppEvent(
-            AppEventName.ViewedContent,
-            incomeToReport,
-            new Dictionary<string, object> { { AppEventParameterName.Currency, "USD" } }
-        );
+        if (FB.IsInitialized)
+        {
+            FB.LogAppEvent(
+                AppEventName.ViewedContent,
+                incomeToReport,
+                new Dictionary<string, object> { { AppEventParameterName.Currency, "USD" } }
+            );
+        }
     }
 
     void IAnalyticsAdapter.LogTransaction(float income, Dictionary<string, object> customParams, LogTransactionType transactionType)
@@ -133,7 +136,10 @@ public class AnalyticsAdapter_Facebook : MonoBehaviour, IAnalyticsAdapter
                 break;
         }
 
-        FB.LogAppEvent(eventName, income, eventParams);
+        if (FB.IsInitialized)
+        {
+            FB.LogAppEvent(eventName, income, eventParams);
+        }
     }
 
     void IAnalyticsAdapter.FlushEvents()
