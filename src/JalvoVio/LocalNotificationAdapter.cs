@@ -20,12 +20,12 @@ namespace JalvoVio
 		{
 			this.notificationEverySeconds = new List<int>
 			{
-				86400,
-				2 * 86400,
-				3 * 86400,
-				5 * 86400,
-				7 * 86400,
-				14 * 86400
+				DAY,
+				2 * DAY,
+				3 * DAY,
+				5 * DAY,
+				7 * DAY,
+				14 * DAY
 			};
 			SA.Common.Pattern.Singleton<AndroidNotificationManager>.Instance.LocadAppLaunchNotificationId();
 			SA.Common.Pattern.Singleton<AndroidNotificationManager>.Instance.CancelAllLocalNotifications();
@@ -36,13 +36,13 @@ namespace JalvoVio
 
 		public void ScheduleFreeGiftNotification(int inSeconds)
 		{
-			DeviceData.FreeGiftNotificationTime = DateTime.UtcNow.AddSeconds((double)inSeconds);
+			DeviceData.FreeGiftNotificationTime = DateTime.UtcNow.AddSeconds(inSeconds);
 			this.BubbleGumLogicResolver();
 		}
 
 		public void ScheduleNewQuestsNotification(int inSeconds)
 		{
-			DeviceData.NewQuestsNotificationTime = DateTime.UtcNow.AddSeconds((double)inSeconds);
+			DeviceData.NewQuestsNotificationTime = DateTime.UtcNow.AddSeconds(inSeconds);
 			this.BubbleGumLogicResolver();
 		}
 
@@ -57,19 +57,19 @@ namespace JalvoVio
 			if (DateTime.Compare(DeviceData.NewQuestsNotificationTime, DeviceData.FreeGiftNotificationTime) > 0)
 			{
 				int questSeconds = Convert.ToInt32((DeviceData.NewQuestsNotificationTime - DateTime.UtcNow).TotalSeconds);
-				this.ScheduleNotification((float)questSeconds, "Quests");
+				this.ScheduleNotification(questSeconds, "Quests");
 				return;
 			}
 			if ((DeviceData.FreeGiftNotificationTime - DateTime.UtcNow).TotalSeconds > 10.0)
 			{
 				int giftSeconds = Convert.ToInt32((DeviceData.FreeGiftNotificationTime - DateTime.UtcNow).TotalSeconds);
-				this.ScheduleNotification((float)giftSeconds, "FreeGift");
+				this.ScheduleNotification(giftSeconds, "FreeGift");
 			}
 		}
 
 		private void ScheduleNotification(float inSeconds, string folderName = null)
 		{
-			DeviceData.NotificationDate = DateTime.UtcNow.AddSeconds((double)inSeconds);
+			DeviceData.NotificationDate = DateTime.UtcNow.AddSeconds(inSeconds);
 			if (folderName != null)
 			{
 				this.notificationData.DownloadAssets(folderName);
@@ -124,10 +124,7 @@ namespace JalvoVio
 				NotificationData.Data? randomData = this.notificationData.GetRandomData();
 				if (randomData != null && time > 10)
 				{
-					string title_Android = randomData.Value.title_Android;
-					string subtitle_Ios = randomData.Value.subtitle_Ios;
-					string message = randomData.Value.message;
-					this.ScheduleNotification(notificationIndex++, title_Android, subtitle_Ios, message, time, true);
+					this.ScheduleNotification(notificationIndex++, randomData.Value.title_Android, randomData.Value.subtitle_Ios, randomData.Value.message, time, true);
 				}
 			}
 		}
@@ -136,17 +133,8 @@ namespace JalvoVio
 		{
 			if (Debug.isDebugBuild)
 			{
-				Debug.LogWarning(string.Concat(new object[]
-				{
-					"ScheduleNotification ",
-					index,
-					" : ",
-					message,
-					" : ",
-					time,
-					" : "
-				}));
-				time = 60 * index;
+				Debug.LogWarning("ScheduleNotification " + index + " : " + message + " : " + time + " : ");
+				time = MIN * index;
 				if (index > 2)
 				{
 					return;
@@ -156,8 +144,8 @@ namespace JalvoVio
 			androidNotificationBuilder.ShowIfAppIsForeground(true);
 			androidNotificationBuilder.SetIconName("notif_small");
 			androidNotificationBuilder.SetLargeIcon("notif_large");
-			androidNotificationBuilder.SetChannelId("Bubble Gum");
-			androidNotificationBuilder.SetChannelName("Bubble Gum");
+			androidNotificationBuilder.SetChannelId(ANDROID_CHANNEL_ID);
+			androidNotificationBuilder.SetChannelName(ANDROID_CHANNEL_NAME);
 			androidNotificationBuilder.SetColor(new AndroidNotificationBuilder.NotificationColor(Color.red));
 			this.notificationManager.ScheduleLocalNotification(androidNotificationBuilder);
 		}

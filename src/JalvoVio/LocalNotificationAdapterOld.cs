@@ -29,12 +29,12 @@ namespace JalvoVio
 
 		public void ScheduleFreeGiftNotification(int inSeconds)
 		{
-			DeviceData.FreeGiftNotificationTime = DateTime.UtcNow.AddSeconds((double)inSeconds);
+			DeviceData.FreeGiftNotificationTime = DateTime.UtcNow.AddSeconds(inSeconds);
 		}
 
 		public void ScheduleNewQuestsNotification(int inSeconds)
 		{
-			DeviceData.NewQuestsNotificationTime = DateTime.UtcNow.AddSeconds((double)inSeconds);
+			DeviceData.NewQuestsNotificationTime = DateTime.UtcNow.AddSeconds(inSeconds);
 		}
 
 		public void CancelNewQuestsNotification()
@@ -79,21 +79,19 @@ namespace JalvoVio
 			{
 				days.ForEach(delegate(int v)
 				{
-					notifTimes.Add(seconds + (v - 1) * 86400);
+					notifTimes.Add(seconds + (v - 1) * DAY);
 				});
 			}
 			else
 			{
 				days.ForEach(delegate(int v)
 				{
-					notifTimes.Add(v * 86400);
+					notifTimes.Add(v * DAY);
 				});
 			}
 			foreach (int time in notifTimes)
 			{
-				int scheduledTime = time;
-				string message = text;
-				this.ScheduleNotification(notificationIndex, this.notificationTitle, message, scheduledTime, true);
+				this.ScheduleNotification(notificationIndex, this.notificationTitle, text, time, true);
 				notificationIndex++;
 			}
 			notificationIndex--;
@@ -104,18 +102,8 @@ namespace JalvoVio
 		{
 			if (Debug.isDebugBuild)
 			{
-				Debug.LogWarning(string.Concat(new object[]
-				{
-					"ScheduledNotification ",
-					index,
-					" : ",
-					message,
-					" : ",
-					time,
-					" : ",
-					useSound
-				}));
-				time = 60 * index;
+				Debug.LogWarning("ScheduledNotification " + index + " : " + message + " : " + time + " : " + useSound);
+				time = MIN * index;
 			}
 			AndroidNotificationBuilder androidNotificationBuilder = new AndroidNotificationBuilder(index, title, message, time);
 			androidNotificationBuilder.ShowIfAppIsForeground(true);
