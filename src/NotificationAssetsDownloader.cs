@@ -36,8 +36,8 @@ public class NotificationAssetsDownloader : MonoBehaviour
 
 	public void DisableAllNotifications()
 	{
-		string backgroundPath = Path.Combine(Application.persistentDataPath, "background_picture.png");
-		string bigPicturePath = Path.Combine(Application.persistentDataPath, "big_picture.png");
+		string backgroundPath = Path.Combine(Application.persistentDataPath, BACKGROUND_FILENAME);
+		string bigPicturePath = Path.Combine(Application.persistentDataPath, BIGPICTURE_FILENAME);
 		DeviceData.NotificationJsonString = string.Empty;
 		DeviceData.NotifFolderToDownload = string.Empty;
 		File.Delete(backgroundPath);
@@ -50,14 +50,14 @@ public class NotificationAssetsDownloader : MonoBehaviour
 		folderUrl = CommonMethods.CombineUrl(folderUrl, folder);
 		this.folderName = folder;
 		DeviceData.NotifFolderToDownload = folder;
-		string jsonUrl = CommonMethods.CombineUrl(folderUrl, "notification.json");
-		string bigPictureUrl = CommonMethods.CombineUrl(folderUrl, "big_picture.png");
-		string backgroundUrl = CommonMethods.CombineUrl(folderUrl, "background_picture.png");
-		string thumbnailUrl = CommonMethods.CombineUrl(folderUrl, "thumbnail_ios.png");
+		string jsonUrl = CommonMethods.CombineUrl(folderUrl, JSON_URN);
+		string bigPictureUrl = CommonMethods.CombineUrl(folderUrl, BIGPICTURE_FILENAME);
+		string backgroundUrl = CommonMethods.CombineUrl(folderUrl, BACKGROUND_FILENAME);
+		string thumbnailUrl = CommonMethods.CombineUrl(folderUrl, THUMBNAIL_IOS_FILENAME);
 		string jsonString = DeviceData.NotificationJsonString;
-		string backgroundPath = Path.Combine(Application.persistentDataPath, "background_picture.png");
-		string bigPicturePath = Path.Combine(Application.persistentDataPath, "big_picture.png");
-		string thumbnailPath = Path.Combine(Application.persistentDataPath, "thumbnail_ios.png");
+		string backgroundPath = Path.Combine(Application.persistentDataPath, BACKGROUND_FILENAME);
+		string bigPicturePath = Path.Combine(Application.persistentDataPath, BIGPICTURE_FILENAME);
+		string thumbnailPath = Path.Combine(Application.persistentDataPath, THUMBNAIL_IOS_FILENAME);
 		if (DeviceData.NotifLastDownloadedFolder.Equals(this.folderName) && !string.IsNullOrEmpty(jsonString) && File.Exists(backgroundPath))
 		{
 			return;
@@ -66,23 +66,22 @@ public class NotificationAssetsDownloader : MonoBehaviour
 		DeviceData.NotificationJsonString = string.Empty;
 		File.Delete(backgroundPath);
 		File.Delete(bigPicturePath);
-		this.jsonRequest.OnRequestFinished = new Action(this.OnJsonDownloaded);
+		this.jsonRequest.OnRequestFinished = this.OnJsonDownloaded;
 		this.jsonRequest.SendRequest(jsonUrl, 30f, null);
 		if (PlatformRecognition.IsIOSMobile)
 		{
-			this.thumbnailRequest.OnRequestFinished = new Action(this.OnThumbnailPictureDownloaded);
+			this.thumbnailRequest.OnRequestFinished = this.OnThumbnailPictureDownloaded;
 			this.thumbnailRequest.SendRequest(thumbnailUrl, 30f, null);
 			return;
 		}
-		this.backgroundRequest.OnRequestFinished = new Action(this.OnBackgroundDownloaded);
+		this.backgroundRequest.OnRequestFinished = this.OnBackgroundDownloaded;
 		this.backgroundRequest.SendRequest(backgroundUrl, 30f, null);
-		this.bigPictureRequest.OnRequestFinished = new Action(this.OnBigPictureDownloaded);
+		this.bigPictureRequest.OnRequestFinished = this.OnBigPictureDownloaded;
 		this.bigPictureRequest.SendRequest(bigPictureUrl, 30f, null);
 	}
 
 	private void OnJsonDownloaded()
 	{
-		string p_errorMessage = this.jsonRequest.p_errorMessage;
 		bool isSuccess = this.jsonRequest.p_error == HttpRequest.RequestError.NONE;
 		if (isSuccess)
 		{
@@ -93,27 +92,26 @@ public class NotificationAssetsDownloader : MonoBehaviour
 			Debug.Log("NotificationAssets: json downloaded");
 			return;
 		}
-		Debug.LogWarning("NotificationAssets: Cannot download json " + p_errorMessage);
+		Debug.LogWarning("NotificationAssets: Cannot download json " + this.jsonRequest.p_errorMessage);
 	}
 
 	private void OnThumbnailPictureDownloaded()
 	{
-		this.ParseResponseAndSaveFile(this.thumbnailRequest, Path.Combine(Application.persistentDataPath, "thumbnail_ios.png"));
+		this.ParseResponseAndSaveFile(this.thumbnailRequest, Path.Combine(Application.persistentDataPath, THUMBNAIL_IOS_FILENAME));
 	}
 
 	private void OnBigPictureDownloaded()
 	{
-		this.ParseResponseAndSaveFile(this.bigPictureRequest, Path.Combine(Application.persistentDataPath, "big_picture.png"));
+		this.ParseResponseAndSaveFile(this.bigPictureRequest, Path.Combine(Application.persistentDataPath, BIGPICTURE_FILENAME));
 	}
 
 	private void OnBackgroundDownloaded()
 	{
-		this.ParseResponseAndSaveFile(this.backgroundRequest, Path.Combine(Application.persistentDataPath, "background_picture.png"));
+		this.ParseResponseAndSaveFile(this.backgroundRequest, Path.Combine(Application.persistentDataPath, BACKGROUND_FILENAME));
 	}
 
 	private void ParseResponseAndSaveFile(HttpRequest requestObject, string diskPath)
 	{
-		string p_errorMessage = requestObject.p_errorMessage;
 		bool isSuccess = requestObject.p_error == HttpRequest.RequestError.NONE;
 		if (isSuccess)
 		{
@@ -121,7 +119,7 @@ public class NotificationAssetsDownloader : MonoBehaviour
 			Debug.Log("NotificationAssets: downloaded and saved to : " + diskPath);
 			return;
 		}
-		Debug.LogWarning("NotificationAssets: Cannot download notification image" + p_errorMessage);
+		Debug.LogWarning("NotificationAssets: Cannot download notification image" + requestObject.p_errorMessage);
 	}
 
 	private const string JSON_URN = "notification.json";
