@@ -20,31 +20,31 @@ public class InAppResultPopupUI : MonoBehaviour
 		switch (failureReason)
 		{
 		case PurchaseFailureReason.PurchasingUnavailable:
-			this.infoText.text = string.Format("Please check your Internet connection and try again.", new object[0]);
+			this.infoText.text = "Please check your Internet connection and try again.";
 			break;
 		case PurchaseFailureReason.ExistingPurchasePending:
-			this.infoText.text = string.Format("Another purchase is processing.", new object[0]);
+			this.infoText.text = "Another purchase is processing.";
 			break;
 		case PurchaseFailureReason.ProductUnavailable:
-			this.infoText.text = string.Format("This product is unavailable right now.", new object[0]);
+			this.infoText.text = "This product is unavailable right now.";
 			break;
 		case PurchaseFailureReason.SignatureInvalid:
-			this.infoText.text = string.Format("Something went wrong. Sorry.", new object[0]);
+			this.infoText.text = "Something went wrong. Sorry.";
 			break;
 		case PurchaseFailureReason.UserCancelled:
 			this.ClosePopup();
 			break;
 		case PurchaseFailureReason.PaymentDeclined:
-			this.infoText.text = string.Format("Something went wrong. Sorry.", new object[0]);
+			this.infoText.text = "Something went wrong. Sorry.";
 			break;
 		case PurchaseFailureReason.DuplicateTransaction:
-			this.infoText.text = string.Format("You have already purchased this.", new object[0]);
+			this.infoText.text = "You have already purchased this.";
 			break;
 		case PurchaseFailureReason.Unknown:
-			this.infoText.text = string.Format("Something went wrong. Sorry.", new object[0]);
+			this.infoText.text = "Something went wrong. Sorry.";
 			break;
 		default:
-			this.infoText.text = string.Format("Something went wrong. Sorry.", new object[0]);
+			this.infoText.text = "Something went wrong. Sorry.";
 			break;
 		}
 	}
