@@ -25,7 +25,7 @@ public class InAppManager_UnityIAP : InAppManager_Base, IStoreListener
 	{
 		if (!this.IsInitialized())
 		{
-			ConfigurationBuilder configurationBuilder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance(), new IPurchasingModule[0]);
+			ConfigurationBuilder configurationBuilder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 			InAppInfo[] inAppInfos = DBs.InAppDB.InAppInfos;
 			for (int i = 0; i < inAppInfos.Length; i++)
 			{
@@ -129,13 +129,7 @@ public class InAppManager_UnityIAP : InAppManager_Base, IStoreListener
 		{
 			this.ui.ShowSuccessPopup(inAppProduct);
 		}
-		Debug.Log(string.Concat(new object[]
-		{
-			"ProcessPurchase. Product:",
-			args.purchasedProduct.definition.id,
-			"   IsRestoring: ",
-			isRestoring
-		}));
+		Debug.Log("ProcessPurchase. Product:" + args.purchasedProduct.definition.id + "   IsRestoring: " + isRestoring);
 		this.isBuyingProduct = false;
 		return PurchaseProcessingResult.Complete;
 	}
@@ -152,10 +146,10 @@ public class InAppManager_UnityIAP : InAppManager_Base, IStoreListener
 		if (PlatformRecognition.IsIOSMobile)
 		{
 			IAppleExtensions extension = extensions.GetExtension<IAppleExtensions>();
-			List<Product> productList = this.GetProductList(controller, DBs.InAppDB.InAppInfos.Select((InAppInfo x) => x.Product).ToList<InAppProduct>());
+			List<Product> productList = this.GetProductList(controller, DBs.InAppDB.InAppInfos.Select(x => x.Product).ToList());
 			List<Product> shuffledProducts = (from x in productList
 			orderby UnityEngine.Random.Range(0, 100)
-			select x).ToList<Product>();
+			select x).ToList();
 			List<Product> availableProducts = this.GetProductList(controller, StoredDataHelper.GetInAppsAvailableToBuy());
 			extension.SetStorePromotionOrder(shuffledProducts);
 			foreach (Product product in productList)
@@ -171,9 +165,9 @@ public class InAppManager_UnityIAP : InAppManager_Base, IStoreListener
 
 	private List<Product> GetProductList(IStoreController controller, List<InAppProduct> inAppProducts)
 	{
-		List<string> productIds = inAppProducts.Select((InAppProduct x) => DBs.InAppDB.GetProductID(x)).ToList<string>();
+		List<string> productIds = inAppProducts.Select(x => DBs.InAppDB.GetProductID(x)).ToList();
 		return (from x in productIds
-		select controller.products.WithID(x)).ToList<Product>();
+		select controller.products.WithID(x)).ToList();
 	}
 
 	private void DownloadLocalizedPrices()
